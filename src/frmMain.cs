@@ -144,7 +144,8 @@ namespace MultiWorld_Explorer
 
 		public void ResetMenu()
 		{
-			foreach (MenuItem mnuItem in Menu.MenuItems) 
+			// A copy is walked, since items are removed from Menu.MenuItems inside the loop.
+			foreach (MenuItem mnuItem in new System.Collections.ArrayList(Menu.MenuItems)) 
 			{
 				if (mnuItem.Index > 0) Menu.MenuItems.Remove(mnuItem);
 			}

@@ -218,6 +218,8 @@ namespace MultiWorld_Explorer
 			{
 				lstConstants.SelectedItems[0].SubItems[1].Text = editBox.Text;
 				editBox.Hide();
+				// Handled, so the multiline box never takes the line break.
+				e.Handled = true;
 			}
 		}
 
