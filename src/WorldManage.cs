@@ -20,13 +20,12 @@ namespace MultiWorld_Explorer
 		XmlNode ui = null;
 		string fileName = string.Empty;
 		string next_function = string.Empty;
+		// The applied world, the only one that handles page loads.
+		static WorldManage current = null;
 
 		public WorldManage(string filename, WebBrowser webbrowser)
 		{
 			webMain= webbrowser;
-			// The handler is attached before loading, so it is in place even when the file fails
-			// to load.
-			webMain.DocumentCompleted+= new WebBrowserDocumentCompletedEventHandler(webMain_DocumentCompleted);
 			XmlDocument doc= new XmlDocument();
 			try
 			{
@@ -45,15 +44,18 @@ namespace MultiWorld_Explorer
 		public void FillListViewWithConstants(ListView lstConstants)
 		{
 			lstConstants.Items.Clear();
-			// The leading // searches the whole document, not just maincode. Each child of a
-			// constants element becomes one row: name, value, and the owning function's name
-			// attribute, which SaveConstantsToXml uses to find the function again.
+			// The leading // searches the whole document, not just maincode. Each element child
+			// of a constants element becomes one row: name, value, and the owning function's name
+			// attribute (empty when it has none); the row's Tag keeps the function for
+			// SaveConstantsToXml.
 			foreach (XmlNode node in code.SelectNodes("//constants"))
 			for (int i=0 ; i < node.ChildNodes.Count ; i++) 
 			{
+				if (node.ChildNodes[i].NodeType != XmlNodeType.Element) continue;
 				String[] saStrings = new String[] { node.ChildNodes[i].Name, node.ChildNodes[i].InnerText, 
-				                                  node.ParentNode.Attributes["name"].Value };
+				                                  node.ParentNode.Attributes["name"] == null ? "" : node.ParentNode.Attributes["name"].Value };
 				ListViewItem lvItem= new ListViewItem(saStrings);
+				lvItem.Tag= node.ParentNode;
 				lstConstants.Items.Add(lvItem);
 			}
 		}
@@ -68,9 +70,8 @@ namespace MultiWorld_Explorer
 			// Then put new constants from the list view to their corresponding places
 			foreach (ListViewItem item in lstConstants.Items) 
 			{
-				// The function name from the third column is placed inside a single-quoted XPath
-				// literal.
-				XmlNode xnFunction = code.SelectSingleNode("function[@name='" + item.SubItems[2].Text + "']");
+				// The row's function, as FillListViewWithConstants found it.
+				XmlNode xnFunction = (XmlNode)item.Tag;
 				// The constants element is created for a function's first row and reused for its
 				// later rows, so row order becomes element order.
 				if (xnFunction.SelectSingleNode("constants") == null)
@@ -93,6 +94,10 @@ namespace MultiWorld_Explorer
 
 		public void LoadProfile()
 		{
+			// The last applied world stops handling page loads and this one starts.
+			if (current != null) current.webMain.DocumentCompleted-= new WebBrowserDocumentCompletedEventHandler(current.webMain_DocumentCompleted);
+			current= this;
+			webMain.DocumentCompleted+= new WebBrowserDocumentCompletedEventHandler(webMain_DocumentCompleted);
 			RunOnCondition("OnProfileLoad");
 		}
 
@@ -103,8 +108,8 @@ namespace MultiWorld_Explorer
 			get
 			{
 				string desc = "";
-				// One line per child, e.g. <version>2</version> gives "version: 2\r\n".
-				foreach (XmlNode node in description.ChildNodes)
+				// One line per element child, e.g. <version>2</version> gives "version: 2\r\n".
+				foreach (XmlNode node in description.SelectNodes("*"))
 				{
 					desc += string.Format("{0}: {1}\r\n", node.Name, node.InnerText);
 				}
@@ -120,9 +125,9 @@ namespace MultiWorld_Explorer
 		//					from the code section.
 		XmlNode GetFunction(string name)
 		{
-			// Only direct children of maincode are searched; the first match wins and nodes
+			// Only element children of maincode are searched; the first match wins and nodes
 			// without a name attribute are skipped.
-			foreach (XmlNode node in code)
+			foreach (XmlNode node in code.SelectNodes("*"))
 			{
 				if (node.Attributes["name"] != null && node.Attributes["name"].Value == name)
 				{
@@ -145,7 +150,7 @@ namespace MultiWorld_Explorer
 				if (menus == null) return null;
 				MenuItem parent_item= new MenuItem();
 				parent_item.Text= menus.Attributes["caption"].Value;
-				foreach (XmlNode node in menus.ChildNodes) 
+				foreach (XmlNode node in menus.SelectNodes("*")) 
 				{
 					MenuItem item= new MenuItem();
 					foreach (XmlNode c_node in node.ChildNodes)
@@ -173,7 +178,7 @@ namespace MultiWorld_Explorer
 			XmlNode node_btns = ui.SelectSingleNode("buttons");
 			if (node_btns == null) return;
 			// Iterate through each button
-			foreach (XmlNode button in node_btns.ChildNodes) 
+			foreach (XmlNode button in node_btns.SelectNodes("*")) 
 			{
 				ToolStripButton newBtn= new ToolStripButton();
 				XmlNode xnName = button.SelectSingleNode("name");
@@ -210,11 +215,11 @@ namespace MultiWorld_Explorer
 		/// </summary>
 		public void CustomClick(object sender, EventArgs e)
 		{
-			foreach (XmlNode node in code) {
+			foreach (XmlNode node in code.SelectNodes("*")) {
 				string runcode = sender is MenuItem ? 
 					((MenuItem)sender).Tag.ToString() : 
 					((ToolStripButton)sender).Tag.ToString();
-				if (node.Attributes["name"].Value == runcode) 
+				if (node.Attributes["name"] != null && node.Attributes["name"].Value == runcode) 
 				{
 					// next_function is only overwritten when the function has next_in_chain; the
 					// chained function runs on the next DocumentCompleted.
@@ -245,7 +250,7 @@ namespace MultiWorld_Explorer
 		private void webMain_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
 		{
 			// While a chain is pending, DocumentCompleted condition functions do not run. The
-			// chain advances one step per DocumentCompleted event.
+			// chain advances one step per DocumentCompleted event; a missing function ends it.
 			if (next_function.Length > 0) {
 				XmlNode node = GetFunction(next_function);
 				if (node != null)
@@ -256,13 +261,14 @@ namespace MultiWorld_Explorer
 					ExecuteJScript(node.SelectSingleNode("code"), 
 						node.SelectSingleNode("constants"));
 				}
+				else next_function= string.Empty;
 			} 
 			else RunOnCondition("DocumentCompleted");
 		}
 
 		public void RunOnCondition(string condition)
 		{
-			foreach (XmlNode node in code) 
+			foreach (XmlNode node in code.SelectNodes("*")) 
 			{
 				// Only the first function with a matching condition runs.
 				if (node.Attributes["condition"] != null && node.Attributes["condition"].Value == condition)

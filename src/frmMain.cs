@@ -154,9 +154,10 @@ namespace MultiWorld_Explorer
 
 		private void webMain_ProgressChanged(object sender, WebBrowserProgressChangedEventArgs e)
 		{
-			// Maximum is set before Value so Value is checked against the new range.
+			// Maximum is set before Value, and the browser's progress, which can be -1 or above the
+			// maximum, is kept inside the new range.
 			prbDocumentLoad.Maximum = Convert.ToInt32(e.MaximumProgress);
-			prbDocumentLoad.Value = Convert.ToInt32(e.CurrentProgress);
+			prbDocumentLoad.Value = Math.Max(0, Math.Min(prbDocumentLoad.Maximum, Convert.ToInt32(e.CurrentProgress)));
 		}
 
 		private void webMain_Navigating(object sender, WebBrowserNavigatingEventArgs e)
@@ -166,7 +167,7 @@ namespace MultiWorld_Explorer
 
 		private void webMain_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
 		{
-			// WorldManage instances also handle this event on the same browser; this handler only
+			// The applied WorldManage also handles this event on the same browser; this handler only
 			// hides the progress bar.
 			prbDocumentLoad.Visible = false;
 		}

@@ -191,8 +191,9 @@ namespace MultiWorld_Explorer
 
 		void CreateEditBox()
 		{
-			// Requires a selected row. GetItemRect returns the whole row, so the editor covers the
-			// row while editing only the Value column.
+			// Does nothing without a selected row. GetItemRect returns the whole row, so the editor
+			// covers the row while editing only the Value column.
+			if (lstConstants.SelectedItems.Count == 0) return;
 			ListViewItem selItem = lstConstants.SelectedItems[0];
 			Rectangle cellBounds = lstConstants.GetItemRect(selItem.Index);
 			// Adding the box to the list view makes the row coordinates relative to it.
@@ -225,7 +226,9 @@ namespace MultiWorld_Explorer
 
 		private void lstWorlds_Click(object sender, System.EventArgs e)
 		{
-			// A new WorldManage is created on every click.
+			// A new WorldManage is created on every click on a world; a click below the worlds,
+			// with none selected, loads nothing.
+			if (((ListBox)sender).SelectedItem == null) return;
 			worldManage = new WorldManage(Path.GetDirectoryName(Application.ExecutablePath) + 
 				"\\worlds\\" + ((ListBox)sender).SelectedItem, MainForm.MainWebBrowser);
 			txtContent.Text= worldManage.Description;

@@ -13,21 +13,23 @@ namespace MultiWorld_Explorer.Tests
 	/// </summary>
 	public class WorldTests : IDisposable
 	{
+		// Comments, and a function with only a condition, sit before the elements that jobs look for.
 		const string World =
 			"<world>" +
-			"<description><author>me</author><version>2</version></description>" +
+			"<description><!-- about --><author>me</author><version>2</version></description>" +
 			"<ui>" +
-			"<menus caption=\"Tools\">" +
+			"<menus caption=\"Tools\"><!-- items -->" +
 			"<item><name>Go</name><run>go</run></item>" +
 			"<item><name>Home</name><run>home</run></item>" +
 			"</menus>" +
-			"<buttons>" +
+			"<buttons><!-- buttons -->" +
 			"<button><name>Go</name><run>go</run></button>" +
 			"<button><name>Home</name><run>home</run></button>" +
 			"</buttons>" +
 			"</ui>" +
-			"<maincode>" +
+			"<maincode><!-- functions -->" +
 			"<function name=\"go\" next_in_chain=\"home\"><code>go('{url}');</code><constants><url>a.htm</url></constants></function>" +
+			"<function condition=\"DocumentCompleted\" next_in_chain=\"go\"><code>wait({ms});</code><constants><!-- delay --><ms>5</ms></constants></function>" +
 			"<function name=\"home\" condition=\"OnProfileLoad\"><code>home({page});</code><constants><page>1</page></constants></function>" +
 			"</maincode>" +
 			"</world>";
@@ -76,6 +78,12 @@ namespace MultiWorld_Explorer.Tests
 			Assert.Equal("Base", mnuBase.Text);
 			Assert.Equal(new[] { "Manage Worlds", "JScript Command Line" },
 				new[] { mnuBase.MenuItems[0].Text, mnuBase.MenuItems[1].Text });
+
+			// The page's progress is kept inside the bar's range.
+			WebBrowser webMain = main.MainWebBrowser;
+			MethodInfo progress = typeof(WebBrowser).GetMethod("OnProgressChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+			progress.Invoke(webMain, new object[] { new WebBrowserProgressChangedEventArgs(150, 100) });
+			progress.Invoke(webMain, new object[] { new WebBrowserProgressChangedEventArgs(-1, 100) });
 		}
 
 		[Fact]
@@ -85,10 +93,18 @@ namespace MultiWorld_Explorer.Tests
 			Assert.Equal("author: me\r\nversion: 2\r\n", worldManage.Description);
 			ListView lstConstants = new ListView();
 			worldManage.FillListViewWithConstants(lstConstants);
-			Assert.Equal(2, lstConstants.Items.Count);
+			Assert.Equal(3, lstConstants.Items.Count);
 			Assert.Equal(new[] { "url", "a.htm", "go" }, new[] { lstConstants.Items[0].SubItems[0].Text,
 				lstConstants.Items[0].SubItems[1].Text, lstConstants.Items[0].SubItems[2].Text });
-			Assert.Equal("home", lstConstants.Items[1].SubItems[2].Text);
+			Assert.Equal(new[] { "ms", "" }, new[] { lstConstants.Items[1].SubItems[0].Text, lstConstants.Items[1].SubItems[2].Text });
+			Assert.Equal("home", lstConstants.Items[2].SubItems[2].Text);
+
+			// A click below the worlds, with none selected, loads nothing.
+			frmManageWorlds manager = new frmManageWorlds(main);
+			manager.Show();
+			Raise((Control)Field(manager, "lstWorlds"), "OnClick", EventArgs.Empty);
+			Assert.Null(Field(manager, "worldManage"));
+			manager.Dispose();
 		}
 
 		[Fact]
@@ -97,6 +113,9 @@ namespace MultiWorld_Explorer.Tests
 			frmManageWorlds manager = OpenManager();
 			ListView lstConstants = (ListView)Field(manager, "lstConstants");
 			TextBox editBox = (TextBox)Field(manager, "editBox");
+			// Enter with no row selected opens nothing.
+			Raise(lstConstants, "OnKeyPress", new KeyPressEventArgs('\r'));
+			Assert.False(editBox.Visible);
 			lstConstants.Items[0].Selected = true;
 
 			// Double click opens the box on the row's value; Enter commits and is kept from the box.
@@ -125,8 +144,16 @@ namespace MultiWorld_Explorer.Tests
 			frmManageWorlds manager = OpenManager();
 			((ListView)Field(manager, "lstConstants")).Items[0].SubItems[1].Text = "b.htm";
 			((Button)Field(manager, "cmdApply")).PerformClick();
-			// A second apply replaces the first world's menu and buttons.
-			((Button)Field(OpenManager(), "cmdApply")).PerformClick();
+			// A second apply replaces the first world's menu, buttons and page load handler.
+			frmManageWorlds second = OpenManager();
+			((Button)Field(second, "cmdApply")).PerformClick();
+			frmManageWorlds viewed = OpenManager();
+			// Two page loads: the DocumentCompleted function, then the first step of its chain.
+			MethodInfo completed = typeof(WebBrowser).GetMethod("OnDocumentCompleted", BindingFlags.NonPublic | BindingFlags.Instance);
+			for (int i = 0; i < 2; i++)
+				completed.Invoke(main.MainWebBrowser, new object[] { new WebBrowserDocumentCompletedEventArgs(new Uri("about:blank")) });
+			Assert.Equal(new[] { "", "home", "" }, new[] { (string)Field(Field(manager, "worldManage"), "next_function"),
+				(string)Field(Field(second, "worldManage"), "next_function"), (string)Field(Field(viewed, "worldManage"), "next_function") });
 
 			Assert.Equal(2, main.Menu.MenuItems.Count);
 			MenuItem mnuWorld = main.Menu.MenuItems[1];
@@ -134,11 +161,14 @@ namespace MultiWorld_Explorer.Tests
 			Assert.Equal(new[] { "Go", "Home" }, new[] { mnuWorld.MenuItems[0].Text, mnuWorld.MenuItems[1].Text });
 			Assert.Equal(2, main.tspMain.Items.Count);
 			Assert.Equal(new[] { "Home", "home" }, new[] { main.tspMain.Items[1].Text, (string)main.tspMain.Items[1].Tag });
+			// The click passes over the comment and the function with only a condition.
+			mnuWorld.MenuItems[1].PerformClick();
 
 			XmlDocument saved = new XmlDocument();
 			saved.Load(worldFile);
 			Assert.Equal("b.htm", saved.SelectSingleNode("world/maincode/function[@name='go']/constants/url").InnerText);
 			Assert.Equal("1", saved.SelectSingleNode("world/maincode/function[@name='home']/constants/page").InnerText);
+			Assert.Equal("5", saved.SelectSingleNode("world/maincode/function[@condition='DocumentCompleted']/constants/ms").InnerText);
 		}
 	}
 }
