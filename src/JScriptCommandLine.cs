@@ -87,7 +87,7 @@ namespace MultiWorld_Explorer
 			try
 			{
 				IHTMLDocument2 doc = (IHTMLDocument2)webMain.Document.DomDocument;
-				IHTMLWindow2 win = (IHTMLWindow2)doc.parentWindow;
+				IHTMLWindow2 win = doc.parentWindow;
 				win.execScript(txtScript.Text, "JScript");
 			}
 			catch

@@ -275,8 +275,8 @@ namespace MultiWorld_Explorer
 				{
 					if (node.Attributes["next_in_chain"] != null)
 						next_function= node.Attributes["next_in_chain"].Value;
-					ExecuteJScript(node.SelectSingleNode("code") as XmlNode, 
-						node.SelectSingleNode("constants") as XmlNode);
+					ExecuteJScript(node.SelectSingleNode("code"), 
+						node.SelectSingleNode("constants"));
 					break;
 				}
 			}
@@ -292,7 +292,7 @@ namespace MultiWorld_Explorer
 			try
 			{
 			    IHTMLDocument2 doc = (IHTMLDocument2)webMain.Document.DomDocument;
-				IHTMLWindow2 win = (IHTMLWindow2)doc.parentWindow;
+				IHTMLWindow2 win = doc.parentWindow;
 				
 				// Line breaks and tabs are removed before binding, so statements need semicolons
 				// and a // comment would swallow the rest of the script; tabs inside constant
