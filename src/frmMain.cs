@@ -126,16 +126,16 @@ namespace MultiWorld_Explorer
 
 		private void ManageWorlds(object sender, EventArgs e)
 		{
-			frmManageWorlds wMenu = new frmManageWorlds(this);
+			frmManageWorlds manageWorlds = new frmManageWorlds(this);
 			// Shown modeless with this form passed in, so the manager can reach the browser, menu
 			// and toolbar.
-			wMenu.Show();
+			manageWorlds.Show();
 		}
 
 		private void RunJScript(object sender, EventArgs e)
 		{
-			Form wMenu = new JScriptCommandLine(webMain);
-			wMenu.Show();
+			Form commandLine = new JScriptCommandLine(webMain);
+			commandLine.Show();
 		}
 
 		void DOMExplorer(object sender, EventArgs e)
