@@ -180,10 +180,9 @@ namespace MultiWorld_Explorer
 		private void frmManageWorlds_Load(object sender, System.EventArgs e)
 		{
 			// Worlds are the *.xml files in the worlds folder beside the executable.
-			if (!Directory.Exists(System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\worlds")) return;
-			DirectoryInfo dWorlds = new DirectoryInfo(System.IO.Path.GetDirectoryName(Application.ExecutablePath) + "\\worlds");
-			FileInfo[] xmls = dWorlds.GetFiles("*.xml");
-			foreach (FileInfo xml in xmls)
+			if (!Directory.Exists(Path.GetDirectoryName(Application.ExecutablePath) + "\\worlds")) return;
+			DirectoryInfo dWorlds = new DirectoryInfo(Path.GetDirectoryName(Application.ExecutablePath) + "\\worlds");
+			foreach (FileInfo xml in dWorlds.GetFiles("*.xml"))
 			{
 				lstWorlds.Items.Add(xml.Name);
 			}
