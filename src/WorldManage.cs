@@ -215,19 +215,17 @@ namespace MultiWorld_Explorer
 		/// </summary>
 		public void CustomClick(object sender, EventArgs e)
 		{
-			foreach (XmlNode node in code.SelectNodes("*")) {
-				string runcode = sender is MenuItem ? 
-					((MenuItem)sender).Tag.ToString() : 
-					((ToolStripButton)sender).Tag.ToString();
-				if (node.Attributes["name"] != null && node.Attributes["name"].Value == runcode) 
-				{
-					// next_function is only overwritten when the function has next_in_chain; the
-					// chained function runs on the next DocumentCompleted.
-					if (node.Attributes["next_in_chain"] != null)
-						next_function= node.Attributes["next_in_chain"].Value;
-					ExecuteJScript(node.SelectSingleNode("code"), node.SelectSingleNode("constants"));
-					break;
-				}
+			string runcode = sender is MenuItem ? 
+				((MenuItem)sender).Tag.ToString() : 
+				((ToolStripButton)sender).Tag.ToString();
+			XmlNode node = GetFunction(runcode);
+			if (node != null) 
+			{
+				// next_function is only overwritten when the function has next_in_chain; the
+				// chained function runs on the next DocumentCompleted.
+				if (node.Attributes["next_in_chain"] != null)
+					next_function= node.Attributes["next_in_chain"].Value;
+				ExecuteJScript(node.SelectSingleNode("code"), node.SelectSingleNode("constants"));
 			}
 		}
 
